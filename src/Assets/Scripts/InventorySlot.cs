@@ -4,7 +4,7 @@ using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;
 
-public class InventorySlot : MonoBehaviour, IBeginDragHandler, IDragHandler, IEndDragHandler, IPointerEnterHandler
+public class InventorySlot : MonoBehaviour, IBeginDragHandler, IDragHandler, IEndDragHandler, IPointerEnterHandler, IPointerClickHandler
 {
 	public int SlotID;
 	[HideInInspector] public Item item;
@@ -181,6 +181,16 @@ public class InventorySlot : MonoBehaviour, IBeginDragHandler, IDragHandler, IEn
 			LocalPlayer.UIManager.GetSelectedDescription().text = string.Empty;
 		}
     }
+
+	public void OnPointerClick(PointerEventData eventData)
+	{
+		// Right click shows the item's description box beside the slot
+		if (eventData.button == PointerEventData.InputButton.Right)
+		{
+			PlayerUI UI = LocalPlayer.GetComponent<PlayerUI>();
+			UI.DisplayItemDescription(item, (Vector2)transform.position + UI.ItemDescriptionOffset, SlotID);
+		}
+	}
     #endregion
 
     public enum SLOTTYPE

@@ -116,6 +116,20 @@ namespace Survival.Player
 
             // Assign Toggle Button
             Manager.GetCraftToggleButton().onClick.AddListener(() => ToggleCraftMenu());
+
+            // Assign Settings Buttons
+            Manager.GetVideoSettingsButton().onClick.AddListener(() => ToggleVideoSettings());
+            Manager.GetAudioSettingsButton().onClick.AddListener(() => ToggleAudioSettings());
+            Manager.GetControlsButton().onClick.AddListener(() => ToggleControlsSettings());
+            Manager.GetMaximumFPSSlider().onValueChanged.AddListener((value) => OnMaxFPSSliderValueChanged());
+
+            // Subscribe to the Update UI event
+            UpdateUI += CheckForInput;
+            UpdateUI += CheckForUI;
+            UpdateUI += UpdateHealthBar;
+            UpdateUI += UpdateHungerBar;
+            UpdateUI += UpdatePlayerLevel;
+            UpdateUI += () => UpdateWeaponMagazine(GetComponent<PlayerShoot>().CurrentWeapon);
         }
 
         void Update()
@@ -256,7 +270,8 @@ namespace Survival.Player
 
         public void OnMaxFPSSliderValueChanged()
         {
-
+            Application.targetFrameRate = (int)Manager.GetMaximumFPSSlider().value;
+            GetComponent<PlayerConfiguration>().Configuration[2].value = Application.targetFrameRate;
         }
         #endregion
 

@@ -48,7 +48,7 @@ namespace Survival.Player
                             InventoryItems.RemoveItemBySlotID(i);
                         }
 
-                        if (InventoryItems[i].GetType() == typeof(Ammunition))
+                        else if (InventoryItems[i].GetType() == typeof(Ammunition))
                         {
                             if ((InventoryItems[i] as Ammunition).AmmoType == GetComponent<PlayerShoot>().CurrentWeapon.AmmoType)
                             {

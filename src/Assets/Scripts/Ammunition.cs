@@ -1,0 +1,10 @@
+public class Ammunition : Item
+{
+    public enum AmmoTypes
+    {
+        Pistol,
+        Rifle
+    }
+
+    public AmmoTypes AmmoType;
+}
