@@ -178,6 +178,7 @@ namespace Survival.Example
             slot.SlotType = type;
             obj.AddComponent<Button>().onClick.AddListener(slot.UseItem);
             slot.icon = Panel("Icon " + id, obj, typeof(Image)).GetComponent<Image>();
+            slot.icon.enabled = false;
             Panel("Count " + id, obj, typeof(TMP_Text));
             slot.RemoveButton = Button("Remove " + id, obj, "x");
             slot.RemoveButton.onClick.AddListener(slot.OnRemoveButton);
