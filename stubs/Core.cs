@@ -198,6 +198,7 @@ namespace UnityEngine
 
     public enum ForceMode { Impulse }
 
+    /// <summary>A body of unit mass.</summary>
     public class Rigidbody : Component
     {
         public Vector3 velocity;
@@ -212,7 +213,7 @@ namespace UnityEngine
 
         public static bool Raycast(Ray ray, out RaycastHit hitInfo, float maxDistance) => Raycast(ray.origin, ray.direction, out hitInfo, maxDistance);
 
-        /// <summary>The nearest collider box on the ray within the distance; one that holds the origin is passed over.</summary>
+        /// <summary>The nearest collider box on the ray within the distance (of two as near, the first in the scene); one that holds the origin is passed over.</summary>
         public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hitInfo, float maxDistance)
         {
             hitInfo = new RaycastHit { distance = maxDistance };

@@ -254,9 +254,11 @@ namespace UnityEngine
             Time.frameCount++;
             List<MonoBehaviour> scripts = Active<MonoBehaviour>().ToList();
             scripts.ForEach(Wake);
-            foreach (MonoBehaviour script in scripts.Where(Runs))
-                if (!script.started && (script.started = true))
-                    Send(script, "Start");
+            foreach (MonoBehaviour script in scripts.Where(s => Runs(s) && !s.started))
+            {
+                script.started = true;
+                Send(script, "Start");
+            }
             Message(scripts, "Update");
             foreach (Routine routine in routines.ToList())
                 Resume(routine);
@@ -342,8 +344,10 @@ namespace UnityEngine
 
         static void Wake(MonoBehaviour script)
         {
-            if (!script.awoken && (script.awoken = true))
-                Send(script, "Awake");
+            if (script.awoken)
+                return;
+            script.awoken = true;
+            Send(script, "Awake");
         }
 
         internal static void StartCoroutine(MonoBehaviour owner, IEnumerator body)

@@ -2,6 +2,7 @@
 // runs at once on the view's own object.
 using System;
 using System.Linq;
+using System.Reflection;
 using UnityEngine;
 
 namespace Photon
@@ -35,8 +36,11 @@ public class PhotonView : Photon.MonoBehaviour
     public void RPC(string methodName, PhotonTargets target, params object[] parameters)
     {
         foreach (UnityEngine.Component c in gameObject.components)
-            if (Engine.Method(c.GetType(), methodName, parameters.Length) is var method && method != null && method.IsDefined(typeof(PunRPC), false))
+        {
+            MethodInfo method = Engine.Method(c.GetType(), methodName, parameters.Length);
+            if (method != null && method.IsDefined(typeof(PunRPC), false))
                 method.Invoke(c, parameters);
+        }
     }
 }
 
