@@ -236,7 +236,7 @@ namespace Survival.Example
             List<KeyCode> keys = new List<KeyCode>();
             float mouseX = 0, mouseY = 0;
             string rest = string.Join(" ", words.Skip(1));
-            PointerEventData pointer = new PointerEventData { button = PointerEventData.InputButton.Right };
+            PointerEventData pointer = new PointerEventData();
             switch (words.FirstOrDefault())
             {
                 case "show":
@@ -257,6 +257,7 @@ namespace Survival.Example
                     OnScreen(words[1])?.OnPointerEnter(pointer);
                     break;
                 case "rclick":
+                    pointer.button = PointerEventData.InputButton.Right;
                     OnScreen(words[1])?.OnPointerClick(pointer);
                     break;
                 case "drag":

@@ -217,7 +217,7 @@ namespace UnityEngine
         public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hitInfo, float maxDistance)
         {
             hitInfo = new RaycastHit { distance = maxDistance };
-            foreach (Collider c in Engine.Active<Collider>().Reverse())
+            foreach (Collider c in Enumerable.Reverse(Engine.Active<Collider>()))
             {
                 Vector3 min = c.bounds.min, max = c.bounds.max;
                 float near = 0, far = hitInfo.distance;
@@ -240,13 +240,14 @@ namespace UnityEngine
         /// <summary>Bodies fall under gravity and stop on a collider below them, sending OnCollisionEnter as they land.</summary>
         internal static void Step(float dt)
         {
+            List<Collider> colliders = Engine.Active<Collider>();
             foreach (Rigidbody body in Engine.Active<Rigidbody>())
             {
                 Collider box = body.GetComponentInChildren<Collider>();
                 body.velocity += gravity * dt;
                 Vector3 move = body.velocity * dt;
                 Bounds own = box.bounds;
-                Collider floor = Engine.Active<Collider>()
+                Collider floor = colliders
                     .Where(c => c.gameObject != box.gameObject && Math.Abs(c.bounds.center.x - own.center.x) < (c.size.x + own.size.x) / 2
                         && Math.Abs(c.bounds.center.z - own.center.z) < (c.size.z + own.size.z) / 2
                         && c.bounds.max.y <= own.min.y + 0.001f && c.bounds.max.y >= own.min.y + move.y)

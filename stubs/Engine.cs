@@ -252,7 +252,7 @@ namespace UnityEngine
             Time.deltaTime = 1f / (Application.targetFrameRate > 0 ? Application.targetFrameRate : 60);
             Time.time += Time.deltaTime;
             Time.frameCount++;
-            List<MonoBehaviour> scripts = Active<MonoBehaviour>().ToList();
+            List<MonoBehaviour> scripts = Active<MonoBehaviour>();
             scripts.ForEach(Wake);
             foreach (MonoBehaviour script in scripts.Where(s => Runs(s) && !s.started))
             {
@@ -299,7 +299,7 @@ namespace UnityEngine
             return screen.ToString();
         }
 
-        internal static IEnumerable<T> Active<T>() =>
+        internal static List<T> Active<T>() =>
             objects.Where(o => o.activeInHierarchy).SelectMany(o => o.components).OfType<T>().Where(c => !(c is Behaviour b) || b.enabled).ToList();
 
         internal static IEnumerable<T> All<T>() => objects.SelectMany(o => o.components).OfType<T>().ToList();
