@@ -69,8 +69,11 @@ public class GameTests
     [Fact]
     public void PickUpTakesTheItemInView()
     {
+        GameObject local = Object.Instantiate(Game["Player"]);
+        Game["Player"].GetComponent<PhotonView>().owner = new PhotonPlayer();
         PickUp(1);
-        Assert.Equal("Wood", Items[0].name);
+        Assert.Equal("Wood", local.GetComponent<PlayerInventory>().InventoryItems[0].name);
+        Assert.Null(Items[0]);
         Assert.False(Shown("Wood"));
         Assert.True(Shown("Wood 2"));
     }
@@ -86,10 +89,12 @@ public class GameTests
     [Fact]
     public void InventoryOpensShowsSlotsAndHoldsPlayer()
     {
+        Object.Instantiate(Game["Player"]).GetComponent<PhotonView>().owner = new PhotonPlayer();
         PickUp(2);
         Play("I", "");
         Assert.True(Shown("InventoryMenu") && Cursor.visible && Get<PlayerState>("Player").IsLocked);
         Assert.Equal("Wood", Get<Image>("Icon 1").sprite.name);
+        Assert.Equal("Wood", Game.Slots[1].item.name);
         Assert.Equal("2", Get<TMP_Text>("Count 1").text);
         Assert.False(Get<Image>("Icon 2").enabled);
         Play("I", "");
@@ -113,13 +118,13 @@ public class GameTests
     public void MoveFollowsSlotTypesAndDropsOutside()
     {
         PickUp(6);
-        Play("I", "drag 4 24", "drag 3 25");
+        Play("I", "drag 4 24", "drag 3 25", "drag 2 3", "drag 24 0");
+        Assert.Equal(new[] { "Wood", "Wood", "Beans", "Rifle Ammo" }, Items.Take(4).Select(i => i.name));
         Assert.Equal("Helmet", Items[24].name);
         Assert.Null(Items[4]);
-        Assert.Equal("Beans", Items[3].name);
         Assert.Null(Items[25]);
-        Play("drag 3 out");
-        Assert.Null(Items[3]);
+        Play("drag 2 out");
+        Assert.Null(Items[2]);
         Assert.True(Shown("Beans"));
     }
 
@@ -285,6 +290,9 @@ public class GameTests
         inventory.AddItem(Copy("Wood"));
         inventory.AddItem(Copy("Wood"));
         Assert.Equal(new uint[] { 10, 10, 2 }, Items.Take(3).Select(i => i.StackSize));
+        Items[0].StackSize = 6;
+        inventory.AddItem(Copy("Wood"));
+        Assert.Equal(new uint[] { 10, 10, 4 }, Items.Take(3).Select(i => i.StackSize));
         foreach (int slot in new[] { 36, 37, 38, 3 })
         {
             inventory.AddItem(Copy("Rifle"));

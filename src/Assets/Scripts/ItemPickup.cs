@@ -30,7 +30,7 @@ public class ItemPickup : Interactable
 
     void PickUp()
     {
-        bool Check = FindObjectOfType<PlayerInventory>().AddItem(item);
+        bool Check = Player.Inventory.AddItem(item);
         if (Check)
         {
             item.WorldModel = gameObject;

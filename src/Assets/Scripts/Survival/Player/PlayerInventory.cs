@@ -61,7 +61,8 @@ namespace Survival.Player
                 }
             }
             // Invoke the item changed delegate. This function belongs to the InventoryUI.cs class.
-            OnItemChanged.Invoke(this);
+            if (photonView.isMine)
+                OnItemChanged.Invoke(this);
         }
 
         public bool AddItem(Item item)
@@ -118,9 +119,8 @@ namespace Survival.Player
 
 				InventoryItems[SlotID].StackSize -= Amount;
 
-				int Index = InventoryItems.GetNearestSlot(InventoryUI, item);
-				InventoryItems[Index] = item;
-				InventoryItems[Index].StackSize = Amount;
+				item.StackSize = Amount;
+				AddItem(item);
 			}
 			else
 			{
@@ -153,9 +153,10 @@ namespace Survival.Player
 				}
 			}
 
-			if (InventoryItems.ItemFilter(InventoryUI.Slots[_next].SlotType, item)) 
+			Item Displaced = InventoryItems[_next];
+			if (InventoryItems.ItemFilter(InventoryUI.Slots[_next].SlotType, item) && (!Displaced || InventoryItems.ItemFilter(InventoryUI.Slots[_prev].SlotType, Displaced))) 
 			{
-				InventoryItems[_prev] = null;
+				InventoryItems[_prev] = Displaced;
 				InventoryItems[_next] = item;
 			}
 		}
