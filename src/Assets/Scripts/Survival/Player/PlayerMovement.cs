@@ -4,7 +4,7 @@ namespace Survival.Player
 {
     public class PlayerMovement : Photon.MonoBehaviour
     {
-        Rigidbody Rigidbdy;
+        Rigidbody Rigidbody;
 
         public Camera MainCamera;
 
@@ -24,7 +24,7 @@ namespace Survival.Player
         {
             if (!photonView.isMine)
                 return;
-            Rigidbdy = GetComponent<Rigidbody>();
+            Rigidbody = GetComponent<Rigidbody>();
             MainCamera.gameObject.SetActive(true);
         }
 
@@ -82,7 +82,7 @@ namespace Survival.Player
 
             if (InputSystem.JumpKeyPressed() && IsGrounded())
             {
-                Rigidbdy.AddForce(Vector3.up * JumpForce, ForceMode.Impulse);
+                Rigidbody.AddForce(Vector3.up * JumpForce, ForceMode.Impulse);
                 StartCoroutine(MainCamera.GetComponentInParent<CameraAnimations>().IsJump(GetComponentInChildren<Collider>()));
             }
         }
