@@ -31,8 +31,8 @@ public class InventorySlot : MonoBehaviour, IBeginDragHandler, IDragHandler, IEn
 
 	public Vector3 Origin => Vector3.zero;
 
-	Survival.Player.PlayerBase m_LocalPlayer;
-	public Survival.Player.PlayerBase LocalPlayer
+	PlayerBase m_LocalPlayer;
+	public PlayerBase LocalPlayer
 	{
 		get
 		{
@@ -42,7 +42,7 @@ public class InventorySlot : MonoBehaviour, IBeginDragHandler, IDragHandler, IEn
 			}
 			else
 			{
-				foreach (Survival.Player.PlayerBase Player in FindObjectsOfType<Survival.Player.PlayerBase>())
+				foreach (PlayerBase Player in FindObjectsOfType<PlayerBase>())
 				{
 					if (Player.photonView.isMine)
 					{

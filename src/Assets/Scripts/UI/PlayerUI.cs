@@ -41,9 +41,7 @@ namespace Survival.Player
         {
             get
             {
-                UIManager manager = FindObjectOfType<UIManager>();
-
-                return manager;
+                return FindObjectOfType<UIManager>();
             }
         }
 
@@ -304,10 +302,8 @@ namespace Survival.Player
                 return;
             }
 
-            int AmmoLoaded = (int)(Weapon as Weapon).AmmoLoaded;
-            Manager.GetAmmunitionText().text = AmmoLoaded.ToString();
-            string CurrentFireMode = (Weapon as Weapon).CurrentFireMode.ToString();
-            Manager.GetWeaponStateText().text = CurrentFireMode;
+            Manager.GetAmmunitionText().text = (Weapon as Weapon).AmmoLoaded.ToString();
+            Manager.GetWeaponStateText().text = (Weapon as Weapon).CurrentFireMode.ToString();
         }
 
         public void DisplayItemDescription(Item item, Vector2 point, int SlotID)
@@ -363,9 +359,7 @@ namespace Survival.Player
         {
             get
             {
-                PlayerCraft.WorkBenchLevel CurrentWorkbenchLevel = GetComponent<PlayerCraft>().CurrentWorkbenchLevel;
-
-                return CurrentWorkbenchLevel;
+                return GetComponent<PlayerCraft>().CurrentWorkbenchLevel;
             }
         }
         #endregion

@@ -304,14 +304,12 @@ namespace Survival.Management
         /// <returns></returns>
         public bool IsUI()
         {
-            bool result =
+            return
                 GetPauseMenu().activeInHierarchy ||
                 GetInventoryMenu().activeInHierarchy ||
                 GetVideoSettingsMenu().activeInHierarchy ||
                 GetAudioSettingsMenu().activeInHierarchy ||
                 GetControlsMenu().activeInHierarchy;
-
-            return result;
         }
         #endregion
 
