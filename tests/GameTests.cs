@@ -8,7 +8,7 @@ using Xunit;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
 
-/// <summary>One test a job, played from the start as a player would, then the rules that the jobs rest on.</summary>
+/// <summary>Plays the game from the start as a player would: what the player does, then the rules it rests on.</summary>
 public class GameTests
 {
     protected readonly Game Game = new Game();
@@ -31,7 +31,7 @@ public class GameTests
     protected Item[] Items => Get<PlayerInventory>("Player").InventoryItems;
     protected bool Shown(string name) => Game[name].activeInHierarchy;
 
-    #region Jobs
+    #region Play
     [Fact]
     public void WalkMovesAlongFacingAndSprints()
     {
